@@ -1,0 +1,180 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+public class TetrisBlock : MonoBehaviour
+{
+
+    public static int height = 20;
+    public static int width = 10;
+    /// <summary>
+    /// Shared by every block; cells are indexed [x, y] with world units matching cell indices.
+    /// </summary>
+    public static Transform[,] grid = new Transform[width, height];
+    public Vector3 rotaionPoint;
+    public GameObject[] Tetris;
+
+
+    private float previousTime;
+    public float fallTime = 0.5f;
+    public float TetrisRotation;
+
+    bool Fail = false;
+    int One_Fail;
+    void Update()
+    {
+        if(Fail == false)
+        {
+            if (Input.GetKeyDown(KeyCode.LeftArrow))
+            {
+                transform.position += new Vector3(-1 , 0, 0);
+                if (!ValidMove())
+                {
+                    transform.position -= new Vector3(-1, 0, 0);
+                }
+            }
+            else if (Input.GetKeyDown(KeyCode.RightArrow))
+            {
+                transform.position += new Vector3(1, 0, 0);
+                if (!ValidMove())
+                {
+                    transform.position -= new Vector3(1, 0, 0);
+                }
+            }
+            else if (Input.GetKeyDown(KeyCode.C))
+            {
+                transform.RotateAround(transform.TransformPoint(rotaionPoint), new Vector3(0, 0, 1), 90);
+                if (!ValidMove())
+                {
+                    transform.RotateAround(transform.TransformPoint(rotaionPoint), new Vector3(0, 0, 1), -90);
+                }
+            }
+            else if (Input.GetKeyDown(KeyCode.Space))
+            {
+                // Dividing by 100000 makes the piece fall one row per frame, an effective hard
+                // drop.
+                fallTime /= 100000;
+            }
+            else if (Input.GetKeyUp(KeyCode.Space))
+            {
+                fallTime = 0.5f;
+            }
+            
+
+            // Holding Down makes the piece fall ten times faster, one row every 0.05 seconds by
+            // default.
+            if (Time.time - previousTime > (Input.GetKey(KeyCode.DownArrow) ? fallTime / 10 : fallTime))
+            {
+                transform.position += new Vector3(0, -1, 0);
+                if (!ValidMove())
+                {
+                    // The step is undone, then the piece locks, lines clear, and this script stops
+                    // updating.
+                    transform.position -= new Vector3(0, -1, 0);
+                    AddToGrid();
+                    CheckForLines();
+                    this.enabled = false;
+                    // No new piece spawns after a failed move has flagged game over.
+                    if(One_Fail < 1)
+                    {
+                        FindObjectOfType<Spawn>().NewTetris();
+                    }
+                    
+                }
+
+                previousTime = Time.time;
+            }
+
+        }
+    }
+    void CheckForLines()
+    {
+        // Scans top to bottom so rows shifted down by RowDown are already past the scan.
+        for (int i = height - 1; i >= 0; i--)
+        {
+            if (HashLine(i))
+            {
+                DeleteLine(i);
+                // After a clear, every row above i moves down by one, both in grid and in world
+                // position.
+                RowDown(i);
+            }
+        }
+    }
+    bool HashLine(int i)
+    {
+        for (int j = 0; j < width; j++)
+        {
+            if (grid[j, i] == null)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+    void DeleteLine(int i)
+    {
+        for (int j = 0; j < width; j++)
+        {
+            Destroy(grid[j, i].gameObject);
+            grid[j, i] = null;
+        }
+
+        // Each cleared row adds 0.2, so five rows fill the gauge.
+        FindObjectOfType<Gage>().Plus_Gage(0.2f);
+
+    }
+    void RowDown(int i)
+    {
+        for (int y = i; y < height; y++)
+        {
+            for (int j = 0; j < width; j++)
+            {
+                if (grid[j, y] != null)
+                {
+                    grid[j, y - 1] = grid[j, y];
+                    grid[j, y] = null;
+                    grid[j, y - 1].transform.position -= new Vector3(0, 1, 0);
+                }
+            }
+        }
+    }
+    void AddToGrid()
+    {
+        foreach (Transform Tetris in transform)
+        {
+            // Despite the names, ROUND_Y is the column (x) and ROUND_X is the row (y).
+            int ROUND_Y = Mathf.RoundToInt(Tetris.transform.position.x);
+            int ROUND_X = Mathf.RoundToInt(Tetris.transform.position.y);
+
+            grid[ROUND_Y, ROUND_X] = Tetris;
+        }
+    }
+    bool ValidMove()
+    {
+        foreach (Transform Tetris in transform)
+        {
+            int ROUND_Y = Mathf.RoundToInt(Tetris.transform.position.x);
+            int ROUND_X = Mathf.RoundToInt(Tetris.transform.position.y);
+
+            if (ROUND_Y < 0 || ROUND_Y >= width || ROUND_X < 0 || ROUND_X >= height)
+            {
+                return false;
+            }
+
+            if (grid[ROUND_Y, ROUND_X] != null)
+            {
+                // A clash at the spawn cell (5,17) means the stack reached the top and the game is
+                // lost.
+                if(ROUND_Y == 5 && ROUND_X == 17)
+                {
+                    FindObjectOfType<Shutter>().On_Shutter();
+                    One_Fail++;
+                    Fail = true;
+                    return false;
+                }
+                return false;
+            }
+        }
+        return true;
+    }
+}
