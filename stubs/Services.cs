@@ -36,15 +36,17 @@ namespace UnityEngine
         static Dictionary<string, float> Read() => !File.Exists(Path) ? new Dictionary<string, float>()
             : File.ReadAllLines(Path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => float.Parse(p[1], CultureInfo.InvariantCulture));
 
-        public static float GetFloat(string key) => Read().GetValueOrDefault(key);
+        static Dictionary<string, float> prefs;  // as last read from or written to the file
+
+        public static float GetFloat(string key) => (prefs = Read()).GetValueOrDefault(key);
 
         public static void SetFloat(string key, float value)
         {
-            var all = Read();
-            if (all.TryGetValue(key, out float old) && old == value) return;
-            all[key] = value;
+            prefs ??= Read();
+            if (prefs.TryGetValue(key, out float old) && old == value) return;
+            prefs[key] = value;
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Path)));
-            File.WriteAllLines(Path, all.Select(p => p.Key + "=" + p.Value.ToString("R", CultureInfo.InvariantCulture)));
+            File.WriteAllLines(Path, prefs.Select(p => p.Key + "=" + p.Value.ToString("R", CultureInfo.InvariantCulture)));
         }
     }
 
