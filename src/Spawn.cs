@@ -24,7 +24,7 @@ public class Spawn : MonoBehaviour
 
     public void NewTetris()
     {
-        // The spawner itself is moved to (5,17), the same cell whose blockage triggers game over.
+        // The spawner itself is moved to (5,17), in the spawn rows where a clash triggers game over.
         GameObject tetris = Instantiate(Tetris[first], transform.position = new Vector2(5, 17), Quaternion.identity);
         num++;
         FindObjectOfType<Shutter>().num = num;

@@ -20,6 +20,11 @@ public class TetrisBlock : MonoBehaviour
 
     bool Fail = false;
     int One_Fail;
+    void Start()
+    {
+        // A new piece that spawns on placed blocks clashes in the spawn rows, which ends the game.
+        ValidMove();
+    }
     void Update()
     {
         if(Fail == false)
@@ -163,9 +168,9 @@ public class TetrisBlock : MonoBehaviour
 
             if (grid[ROUND_Y, ROUND_X] != null)
             {
-                // A clash at the spawn cell (5,17) means the stack reached the top and the game is
-                // lost.
-                if(ROUND_Y == 5 && ROUND_X == 17)
+                // A clash in the spawn rows, 17 and up, means the stack reached the top and the game
+                // is lost.
+                if(ROUND_X >= 17)
                 {
                     FindObjectOfType<Shutter>().On_Shutter();
                     One_Fail++;

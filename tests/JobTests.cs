@@ -146,6 +146,18 @@ public class JobTests
     }
 
     [Fact]
+    public void A_piece_that_spawns_on_placed_blocks_ends_the_game()
+    {
+        var block = Block(6, 17);
+        Block(6, 18);
+        Until(() => Find<Shutter>().Fail, 70);
+        Host.Run("wait 1");
+        Assert.Single(Object.FindObjectsOfType<TetrisBlock>());
+        Assert.Same(block.transform, TetrisBlock.grid[6, 17]);
+        Assert.True(Find<Player_Attack>().Finished.activeSelf);
+    }
+
+    [Fact]
     public void A_piece_is_removed_sixty_seconds_after_it_appears_and_its_cells_are_empty_again()
     {
         Find<Monster_Spawn>().enabled = false;
