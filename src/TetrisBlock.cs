@@ -29,7 +29,7 @@ public class TetrisBlock : MonoBehaviour
     {
         if(Fail == false)
         {
-            if (Input.GetKeyDown(KeyCode.LeftArrow))
+            if (Input.GetKeyDown(KeyCode.LeftArrow) && Time.timeScale > 0)
             {
                 transform.position += new Vector3(-1 , 0, 0);
                 if (!ValidMove())
@@ -37,7 +37,7 @@ public class TetrisBlock : MonoBehaviour
                     transform.position -= new Vector3(-1, 0, 0);
                 }
             }
-            else if (Input.GetKeyDown(KeyCode.RightArrow))
+            else if (Input.GetKeyDown(KeyCode.RightArrow) && Time.timeScale > 0)
             {
                 transform.position += new Vector3(1, 0, 0);
                 if (!ValidMove())
@@ -45,7 +45,7 @@ public class TetrisBlock : MonoBehaviour
                     transform.position -= new Vector3(1, 0, 0);
                 }
             }
-            else if (Input.GetKeyDown(KeyCode.C))
+            else if (Input.GetKeyDown(KeyCode.C) && Time.timeScale > 0)
             {
                 transform.RotateAround(transform.TransformPoint(rotaionPoint), new Vector3(0, 0, 1), 90);
                 if (!ValidMove())
