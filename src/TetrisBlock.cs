@@ -96,7 +96,7 @@ public class TetrisBlock : MonoBehaviour
         // Scans top to bottom so rows shifted down by RowDown are already past the scan.
         for (int i = height - 1; i >= 0; i--)
         {
-            if (HashLine(i))
+            if (HasLine(i))
             {
                 DeleteLine(i);
                 // After a clear, every row above i moves down by one, both in grid and in world
@@ -105,7 +105,7 @@ public class TetrisBlock : MonoBehaviour
             }
         }
     }
-    bool HashLine(int i)
+    bool HasLine(int i)
     {
         for (int j = 0; j < width; j++)
         {
@@ -145,32 +145,31 @@ public class TetrisBlock : MonoBehaviour
     }
     void AddToGrid()
     {
-        foreach (Transform Tetris in transform)
+        foreach (Transform block in transform)
         {
-            // Despite the names, ROUND_Y is the column (x) and ROUND_X is the row (y).
-            int ROUND_Y = Mathf.RoundToInt(Tetris.transform.position.x);
-            int ROUND_X = Mathf.RoundToInt(Tetris.transform.position.y);
+            int ROUND_X = Mathf.RoundToInt(block.position.x);
+            int ROUND_Y = Mathf.RoundToInt(block.position.y);
 
-            grid[ROUND_Y, ROUND_X] = Tetris;
+            grid[ROUND_X, ROUND_Y] = block;
         }
     }
     bool ValidMove()
     {
-        foreach (Transform Tetris in transform)
+        foreach (Transform block in transform)
         {
-            int ROUND_Y = Mathf.RoundToInt(Tetris.transform.position.x);
-            int ROUND_X = Mathf.RoundToInt(Tetris.transform.position.y);
+            int ROUND_X = Mathf.RoundToInt(block.position.x);
+            int ROUND_Y = Mathf.RoundToInt(block.position.y);
 
-            if (ROUND_Y < 0 || ROUND_Y >= width || ROUND_X < 0 || ROUND_X >= height)
+            if (ROUND_X < 0 || ROUND_X >= width || ROUND_Y < 0 || ROUND_Y >= height)
             {
                 return false;
             }
 
-            if (grid[ROUND_Y, ROUND_X] != null)
+            if (grid[ROUND_X, ROUND_Y] != null)
             {
                 // A clash in the spawn rows, 17 and up, means the stack reached the top and the game
                 // is lost.
-                if(ROUND_X >= 17)
+                if(ROUND_Y >= 17)
                 {
                     FindObjectOfType<Shutter>().On_Shutter();
                     One_Fail++;
