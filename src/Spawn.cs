@@ -20,7 +20,7 @@ public class Spawn : MonoBehaviour
 
     int fourth;
 
-    int temp;
+    int fifth;
 
     public void NewTetris()
     {
@@ -31,9 +31,8 @@ public class Spawn : MonoBehaviour
         first = second;
         second = third;
         third = fourth;
-        // The queue shifts one step and the hidden fifth pick, temp, becomes the last previewed
-        // piece.
-        fourth = temp;
+        // The queue shifts one step and the hidden fifth pick becomes the last previewed piece.
+        fourth = fifth;
 
 
         FindObjectOfType<Tetris_Window>().first = this.first;
@@ -41,8 +40,8 @@ public class Spawn : MonoBehaviour
         FindObjectOfType<Tetris_Window>().third = this.third;
         FindObjectOfType<Tetris_Window>().fourth = this.fourth;
 
-        // temp is drawn after the shift, so it always stays one piece ahead of the preview.
-        temp = Random.Range(0, Tetris.Length);
+        // fifth is drawn after the shift, so it always stays one piece ahead of the preview.
+        fifth = Random.Range(0, Tetris.Length);
     }
     void Start()
     {
@@ -50,7 +49,7 @@ public class Spawn : MonoBehaviour
         second = Random.Range(0, Tetris.Length);
         third = Random.Range(0, Tetris.Length);
         fourth = Random.Range(0, Tetris.Length);
-        temp = Random.Range(0, Tetris.Length);
+        fifth = Random.Range(0, Tetris.Length);
     }
 
     void Update()
