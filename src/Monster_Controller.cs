@@ -9,7 +9,7 @@ public class Monster_Controller : MonoBehaviour
 
     public int Speed;
 
-    int RD;
+    int Look;
 
     public float HP;
 
@@ -19,7 +19,7 @@ public class Monster_Controller : MonoBehaviour
     {
         anim = GetComponent<Animator>();
         // Picks one of three looks (0, 1 or 2), kept for the monster's lifetime.
-        RD = Random.Range(0, 3);
+        Look = Random.Range(0, 3);
         HP = 100f;
         Xmove = transform.position.x;
     }
@@ -34,7 +34,7 @@ public class Monster_Controller : MonoBehaviour
         }
 
         // Bools are reset every frame so exactly one animator look flag is true at a time.
-        switch (RD)
+        switch (Look)
         {
             case 0:
                 anim.SetBool("Dog", true);
@@ -68,7 +68,7 @@ public class Monster_Controller : MonoBehaviour
         // Reaching the player costs one life and removes the monster without a kill.
         if(collision.tag == "Player")
         {
-            FindObjectOfType<Player_Attack>().gameObject.GetComponent<Player_Attack>().HP_Manager(-1);
+            FindObjectOfType<Player_Attack>().HP_Manager(-1);
             Destroy(gameObject);
         }
     }
